@@ -13,7 +13,7 @@ namespace EscProgrammer
     class ClsErrorLog
     {
         // Outputs Specific Data
-        public ClsErrorLog(String progLocation, DataHandle dh, DataDef df)
+        public ClsErrorLog(String progLocation, DataHandle dh, DataDef df = null)
         {
             // The relative name resolves against the process working directory, and append mode
             // creates the file when absent and otherwise adds to its end.

@@ -3,9 +3,7 @@ using System.Timers;
 using System.Text;
 using System.Windows.Forms;
 using Dundas.Charting.WinControl;
-using Dundas.Gauges.WinControl;
 using FTD2XX_NET;
-using SkinSoft.VisualStyler;
 
 namespace EscProgrammer
 {

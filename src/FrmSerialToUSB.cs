@@ -146,7 +146,7 @@ namespace EscProgrammer
 
             if (dh.DataConfig.ERROR_CHECK_OUT_STRING != "")
             {
-                MessageBox.Show(dh.DataConfig.ERROR_CHECK_STRING);
+                MessageBox.Show(dh.DataConfig.ERROR_CHECK_OUT_STRING);
             }
             else
             {
@@ -159,7 +159,7 @@ namespace EscProgrammer
                 ReceivedConfig = CONNECT_STATUS.UPDATE_INFO;
             }
             // Cleared on both paths so the next call does not show an old message.
-            dh.DataConfig.ERROR_CHECK_STRING = "";
+            dh.DataConfig.ERROR_CHECK_OUT_STRING = "";
         }
 
         /// <summary>
