@@ -101,12 +101,12 @@ namespace EscProgrammer
         /// </summary>
         private Boolean ValidateXMLFile()
         {
+            // The reader copies its settings when it is created, so validation is set up first.
+            objXMLSchema.ValidationType = ValidationType.Schema;
+            objXMLSchema.ValidationEventHandler += new ValidationEventHandler(validationFailed);
             XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
             try
             {
-                objXMLSchema.ValidationType = ValidationType.Schema;
-                objXMLSchema.ValidationEventHandler += new ValidationEventHandler(validationFailed);
-
                 while (objXMLReader.Read())
                 {
                 }
@@ -362,6 +362,7 @@ namespace EscProgrammer
                         }
 
                     }
+                    objXMLReader.Close();
                 }
 
             }

@@ -106,18 +106,24 @@ namespace EscProgrammer.Tests
             File.WriteAllText(extra, File.ReadAllText(extra).Replace("</dradeBrakeDetach>", "</dradeBrakeDetach><unknown>1</unknown>"));
             string glossary = Path.Combine(Application.StartupPath, "XMLGlossary.xml");
 
-            foreach (string file in new[] { malformed, glossary, extra })
+            try
             {
-                DataDef data = new DataHandle().DataConfig;
-                byte[] throttle = (byte[])data.ThrottleConfig.Clone();
-                XMLhandle xml = Load(file, data);
-                Assert.StartsWith("Invalid XML File", xml.GetErrorString);
-                Assert.True(data.Profile.minimumBrake == 0, Path.GetFileName(file) + " was loaded");
-                Assert.Equal(throttle, data.ThrottleConfig);
-                Assert.Equal(Settings.Default.defaultDragBrake.Cast<string>(), data.DragBrakeDef);
+                foreach (string file in new[] { malformed, glossary, extra })
+                {
+                    DataDef data = new DataHandle().DataConfig;
+                    byte[] throttle = (byte[])data.ThrottleConfig.Clone();
+                    XMLhandle xml = Load(file, data);
+                    Assert.StartsWith("Invalid XML File", xml.GetErrorString);
+                    Assert.True(data.Profile.minimumBrake == 0, Path.GetFileName(file) + " was loaded");
+                    Assert.Equal(throttle, data.ThrottleConfig);
+                    Assert.Equal(Settings.Default.defaultDragBrake.Cast<string>(), data.DragBrakeDef);
+                }
             }
-            File.Delete(malformed);
-            File.Delete(extra);
+            finally
+            {
+                File.Delete(malformed);
+                File.Delete(extra);
+            }
         }
 
         [Fact]
@@ -146,6 +152,7 @@ namespace EscProgrammer.Tests
             finally
             {
                 Environment.CurrentDirectory = was;
+                Directory.Delete(dir, true);
             }
         }
     }

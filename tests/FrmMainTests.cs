@@ -137,6 +137,9 @@ namespace EscProgrammer.Tests
             Assert.Equal(7.5, Value(other.cbMinForward));
             Assert.Equal(4, other.cbCurrentLimit.SelectedIndex);
             Assert.True(other.radBrakeCustom.Checked);
+            // The opened file is free to be saved over.
+            other.SaveProfile(file);
+            File.Delete(file);
         }
 
         [Fact]
