@@ -441,6 +441,16 @@ namespace EscProgrammer
             return new RadioButton { Name = name, Text = text, Location = new System.Drawing.Point(x, y), Size = new System.Drawing.Size(text.Length * 8 + 24, 21) };
         }
 
+        private static Button NewButton(string name, string text, int x, int y, int width, EventHandler click)
+        {
+            Button button = new() { Name = name, Text = text, Location = new System.Drawing.Point(x, y), Size = new System.Drawing.Size(width, 25) };
+            if (click != null)
+            {
+                button.Click += click;
+            }
+            return button;
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -454,9 +464,9 @@ namespace EscProgrammer
             this.menuHelp = new ToolStripMenuItem("&Help");
             this.menuSuggestions = new ToolStripMenuItem("&Suggestions...", null, new EventHandler(this.menuSuggestions_Click));
             this.menuAbout = new ToolStripMenuItem("&About...", null, new EventHandler(this.menuAbout_Click));
-            this.btnConnect = new Button();
-            this.btnWrite = new Button();
-            this.btnDisconnect = new Button();
+            this.btnConnect = NewButton("btnConnect", "Connect", 12, 30, 100, new EventHandler(this.btnConnect_Click));
+            this.btnWrite = NewButton("btnWrite", "Write settings", 118, 30, 100, new EventHandler(this.btnWrite_Click));
+            this.btnDisconnect = NewButton("btnDisconnect", "Disconnect", 224, 30, 100, new EventHandler(this.btnDisconnect_Click));
             this.tabMain = new TabControl();
             this.tabSettings = new TabPage();
             this.tabUpgrade = new TabPage();
@@ -484,15 +494,15 @@ namespace EscProgrammer
             this.grpThrottle = new GroupBox();
             this.radThrottleDefault = NewRadioButton("radThrottleDefault", "Default", 10, 20);
             this.radThrottleCustom = NewRadioButton("radThrottleCustom", "Curve", 85, 20);
-            this.btnThrottleCurve = new Button();
+            this.btnThrottleCurve = NewButton("btnThrottleCurve", "Edit...", 155, 17, 65, new EventHandler(this.btnThrottleCurve_Click));
             this.grpBrake = new GroupBox();
             this.radBrakeDefault = NewRadioButton("radBrakeDefault", "Default", 10, 20);
             this.radBrakeCustom = NewRadioButton("radBrakeCustom", "Curve", 85, 20);
-            this.btnBrakeCurve = new Button();
+            this.btnBrakeCurve = NewButton("btnBrakeCurve", "Edit...", 155, 17, 65, new EventHandler(this.btnBrakeCurve_Click));
             this.groupBoxUpgrdFrm = new GroupBox();
             this.frmFileLocTxtBox = new TextBox();
-            this.upgrdFrmBrwsBtn = new Button();
-            this.strtUpdBtn = new Button();
+            this.upgrdFrmBrwsBtn = NewButton("upgrdFrmBrwsBtn", "Browse...", 380, 20, 80, null);
+            this.strtUpdBtn = NewButton("strtUpdBtn", "Start update", 380, 55, 80, null);
             this.lblGlossary = new Label();
             this.pnlHelp = new Panel();
             this.statusStrip1 = new StatusStrip();
@@ -507,24 +517,6 @@ namespace EscProgrammer
             this.menuHelp.DropDownItems.AddRange(new ToolStripItem[] { this.menuSuggestions, this.menuAbout });
             this.menuStrip1.Items.AddRange(new ToolStripItem[] { this.menuFile, this.menuTools, this.menuHelp });
             this.menuStrip1.Name = "menuStrip1";
-            // 
-            // btnConnect, btnWrite, btnDisconnect
-            // 
-            this.btnConnect.Location = new System.Drawing.Point(12, 30);
-            this.btnConnect.Name = "btnConnect";
-            this.btnConnect.Size = new System.Drawing.Size(100, 25);
-            this.btnConnect.Text = "Connect";
-            this.btnConnect.Click += new EventHandler(this.btnConnect_Click);
-            this.btnWrite.Location = new System.Drawing.Point(118, 30);
-            this.btnWrite.Name = "btnWrite";
-            this.btnWrite.Size = new System.Drawing.Size(100, 25);
-            this.btnWrite.Text = "Write settings";
-            this.btnWrite.Click += new EventHandler(this.btnWrite_Click);
-            this.btnDisconnect.Location = new System.Drawing.Point(224, 30);
-            this.btnDisconnect.Name = "btnDisconnect";
-            this.btnDisconnect.Size = new System.Drawing.Size(100, 25);
-            this.btnDisconnect.Text = "Disconnect";
-            this.btnDisconnect.Click += new EventHandler(this.btnDisconnect_Click);
             // 
             // tabMain
             // 
@@ -590,21 +582,11 @@ namespace EscProgrammer
             this.grpThrottle.Name = "grpThrottle";
             this.grpThrottle.Size = new System.Drawing.Size(230, 50);
             this.grpThrottle.Text = "Throttle Curve";
-            this.btnThrottleCurve.Location = new System.Drawing.Point(155, 17);
-            this.btnThrottleCurve.Name = "btnThrottleCurve";
-            this.btnThrottleCurve.Size = new System.Drawing.Size(65, 24);
-            this.btnThrottleCurve.Text = "Edit...";
-            this.btnThrottleCurve.Click += new EventHandler(this.btnThrottleCurve_Click);
             this.grpBrake.Controls.AddRange(new Control[] { this.radBrakeDefault, this.radBrakeCustom, this.btnBrakeCurve });
             this.grpBrake.Location = new System.Drawing.Point(250, 135);
             this.grpBrake.Name = "grpBrake";
             this.grpBrake.Size = new System.Drawing.Size(230, 50);
             this.grpBrake.Text = "Brake Curve";
-            this.btnBrakeCurve.Location = new System.Drawing.Point(155, 17);
-            this.btnBrakeCurve.Name = "btnBrakeCurve";
-            this.btnBrakeCurve.Size = new System.Drawing.Size(65, 24);
-            this.btnBrakeCurve.Text = "Edit...";
-            this.btnBrakeCurve.Click += new EventHandler(this.btnBrakeCurve_Click);
             foreach (RadioButton radio in new RadioButton[] { this.radDragBrakeOn, this.radDragBrakeOff,
                 this.radThrottleDefault, this.radThrottleCustom, this.radBrakeDefault, this.radBrakeCustom })
             {
@@ -633,15 +615,7 @@ namespace EscProgrammer
             this.frmFileLocTxtBox.Name = "frmFileLocTxtBox";
             this.frmFileLocTxtBox.ReadOnly = true;
             this.frmFileLocTxtBox.Size = new System.Drawing.Size(360, 20);
-            this.upgrdFrmBrwsBtn.Location = new System.Drawing.Point(380, 20);
-            this.upgrdFrmBrwsBtn.Name = "upgrdFrmBrwsBtn";
-            this.upgrdFrmBrwsBtn.Size = new System.Drawing.Size(80, 24);
-            this.upgrdFrmBrwsBtn.Text = "Browse...";
             this.strtUpdBtn.Enabled = false;
-            this.strtUpdBtn.Location = new System.Drawing.Point(380, 55);
-            this.strtUpdBtn.Name = "strtUpdBtn";
-            this.strtUpdBtn.Size = new System.Drawing.Size(80, 24);
-            this.strtUpdBtn.Text = "Start update";
             // 
             // lblGlossary
             // 

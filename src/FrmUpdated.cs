@@ -8,33 +8,37 @@ namespace EscProgrammer
     /// </summary>
     class FrmUpdated : Form
     {
-        private Label lblUpdated;
+        private Label lblMessage;
 
-        internal FrmUpdated()
+        internal FrmUpdated() : this("Updated", "The speed controller has been updated.")
+        {
+        }
+
+        protected FrmUpdated(string title, string message)
         {
             InitializeComponent();
+            this.Text = title;
+            this.lblMessage.Text = message;
         }
 
         private void InitializeComponent()
         {
-            this.lblUpdated = new Label();
+            this.lblMessage = new Label();
             this.SuspendLayout();
             // 
-            // lblUpdated
+            // lblMessage
             // 
-            this.lblUpdated.Dock = DockStyle.Fill;
-            this.lblUpdated.Name = "lblUpdated";
-            this.lblUpdated.Text = "The speed controller has been updated.";
-            this.lblUpdated.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.lblMessage.Dock = DockStyle.Fill;
+            this.lblMessage.Name = "lblMessage";
+            this.lblMessage.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // FrmUpdated
             // 
             this.ClientSize = new System.Drawing.Size(300, 80);
-            this.Controls.Add(this.lblUpdated);
+            this.Controls.Add(this.lblMessage);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Name = "FrmUpdated";
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.Text = "Updated";
             this.ResumeLayout(false);
         }
     }

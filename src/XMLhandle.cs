@@ -560,9 +560,9 @@ namespace EscProgrammer
                                         keyFound = true;
                                         txtBox.Text = keyword;
                                         txtBox.Text += new string('\r', 1);
-                                        txtBox.Text += new string('\0', 1);
+                                        txtBox.Text += new string('\n', 1);
                                         txtBox.Text += new string('\r', 1);
-                                        txtBox.Text += new string('\0', 1);
+                                        txtBox.Text += new string('\n', 1);
                                     }
                                     break;
 
@@ -578,15 +578,15 @@ namespace EscProgrammer
                                         { 
                                             txtBox.Text = txtBox.Text + "- " + desc;
                                             txtBox.Text += new string('\r', 1);
-                                            txtBox.Text += new string('\0', 1);
+                                            txtBox.Text += new string('\n', 1);
                                             txtBox.Text += new string('\r', 1);
-                                            txtBox.Text += new string('\0', 1);
+                                            txtBox.Text += new string('\n', 1);
                                         }
                                         else
                                         {
                                             txtBox.Text = txtBox.Text + "- " + desc.TrimEnd(@"\r\n".ToCharArray());
                                             txtBox.Text += new string('\r', 1);
-                                            txtBox.Text += new string('\0', 1);
+                                            txtBox.Text += new string('\n', 1);
                                         }
                                     }
                                     break;

@@ -11,32 +11,8 @@ namespace EscProgrammer.Tests
     /// The jobs of the main window, each through FrmMain as the program starts it, with the
     /// controller stand-in behind the FTDI driver.
     /// </summary>
-    public class FrmMainTests : IDisposable
+    public class FrmMainTests : MainWindowTests
     {
-        private readonly FrmMain form;
-
-        public FrmMainTests()
-        {
-            Environment.SetEnvironmentVariable("FTD2XX_STUB_DEVICES", null);
-            Environment.SetEnvironmentVariable("FTD2XX_STUB_ESC", null);
-            form = new FrmMain();
-            form.Show();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
-            {
-                open.Dispose();
-            }
-        }
-
-        internal static void Connect(FrmMain form)
-        {
-            form.btnConnect.PerformClick();
-            Assert.True(Ui.WaitFor(() => form.lblStatus.Text.StartsWith("CONNECTED")), form.lblStatus.Text);
-        }
-
         private static double Value(ComboBox cb)
         {
             return double.Parse(cb.Text);
@@ -223,10 +199,9 @@ namespace EscProgrammer.Tests
         public void HelpFollowsTheMouseAndThePage()
         {
             Ui.Raise(form.lblcbo1, "OnMouseEnter", EventArgs.Empty);
-            Assert.StartsWith("Minimum Brake\r", form.lblGlossary.Text);
-            Assert.Contains("- ", form.lblGlossary.Text);
+            Assert.StartsWith("Minimum Brake\r\n\r\n- The brake applied", form.lblGlossary.Text);
             Ui.Raise(form.radThrottleCustom, "OnMouseEnter", EventArgs.Empty);
-            Assert.StartsWith("Throttle Custom\r", form.lblGlossary.Text);
+            Assert.StartsWith("Throttle Custom\r\n\r\n- ", form.lblGlossary.Text);
 
             form.tabMain.SelectedTab = form.tabUpgrade;
             Assert.Contains(form.pnlHelp.Controls.Cast<Control>(), c => c.Text == "Upgrade");

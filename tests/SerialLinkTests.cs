@@ -9,27 +9,8 @@ namespace EscProgrammer.Tests
     /// The controller link (ClsFTDI and FrmSerialToUSB) as the main window runs it, against the
     /// controller stand-in behind the FTDI driver.
     /// </summary>
-    public class SerialLinkTests : IDisposable
+    public class SerialLinkTests : MainWindowTests
     {
-        private readonly FrmMain form;
-
-        public SerialLinkTests()
-        {
-            Environment.SetEnvironmentVariable("FTD2XX_STUB_DEVICES", null);
-            Environment.SetEnvironmentVariable("FTD2XX_STUB_ESC", null);
-            form = new FrmMain();
-            form.Show();
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("FTD2XX_STUB_DEVICES", null);
-            foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
-            {
-                open.Dispose();
-            }
-        }
-
         [Fact]
         public void ConnectFindsExactlyOneAdapter()
         {
@@ -48,13 +29,13 @@ namespace EscProgrammer.Tests
             Assert.False(form.ftdi.CheckDevice());
 
             Environment.SetEnvironmentVariable("FTD2XX_STUB_DEVICES", "1");
-            FrmMainTests.Connect(form);
+            Connect(form);
         }
 
         [Fact]
         public void SentCurvesAreReadBackAfterTheRestart()
         {
-            FrmMainTests.Connect(form);
+            Connect(form);
             byte[] throttle = Enumerable.Range(0, 256).Select(i => (byte)(255 - i)).ToArray();
             byte[] brake = Enumerable.Range(0, 256).Select(i => (byte)(i / 2)).ToArray();
             form.dh.DataConfig.ThrottleConfig = (byte[])throttle.Clone();
@@ -75,7 +56,7 @@ namespace EscProgrammer.Tests
         [Fact]
         public void WriteTimesOutWhenTheControllerStopsAnswering()
         {
-            FrmMainTests.Connect(form);
+            Connect(form);
             form.menuSerialToUSB.PerformClick();
             Ui.Field<TextBox>(form.serialToUSB, "txtSend").Text = "q";
             Ui.Field<Button>(form.serialToUSB, "btnSend").PerformClick();

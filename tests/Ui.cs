@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -114,6 +115,38 @@ namespace EscProgrammer.Tests
         internal static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, MEMBER).GetValue(owner);
+        }
+    }
+
+    /// <summary>
+    /// A main window as the program starts it, shown, with one adapter and the stand-in's own
+    /// memory behind it; every window is disposed after the test.
+    /// </summary>
+    public abstract class MainWindowTests : IDisposable
+    {
+        internal readonly FrmMain form;
+
+        protected MainWindowTests()
+        {
+            Environment.SetEnvironmentVariable("FTD2XX_STUB_DEVICES", null);
+            Environment.SetEnvironmentVariable("FTD2XX_STUB_ESC", null);
+            form = new FrmMain();
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("FTD2XX_STUB_DEVICES", null);
+            foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+            {
+                open.Dispose();
+            }
+        }
+
+        internal static void Connect(FrmMain form)
+        {
+            form.btnConnect.PerformClick();
+            Assert.True(Ui.WaitFor(() => form.lblStatus.Text.StartsWith("CONNECTED")), form.lblStatus.Text);
         }
     }
 }
