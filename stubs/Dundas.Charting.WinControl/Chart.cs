@@ -41,7 +41,6 @@ namespace Dundas.Charting.WinControl
 
         public void Add(T item)
         {
-            if (item == null) throw new ArgumentNullException(nameof(item));
             items.Add(item);
             onAdd?.Invoke(item);
         }

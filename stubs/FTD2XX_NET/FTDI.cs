@@ -119,10 +119,7 @@ namespace FTD2XX_NET
         {
             string text = Environment.GetEnvironmentVariable("FTD2XX_STUB_DEVICES");
             if (string.IsNullOrWhiteSpace(text)) return 1;
-            uint count;
-            if (!uint.TryParse(text.Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out count))
-                throw new FormatException("FTD2XX_STUB_DEVICES must be a whole number, not \"" + text + "\".");
-            return count;
+            return uint.Parse(text.Trim(), CultureInfo.InvariantCulture);
         }
 
         // ---------------------------------------------------------------- the controller
