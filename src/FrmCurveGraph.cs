@@ -650,9 +650,10 @@ namespace EscProgrammer
                         if (idx < 256)
                         {
                             // Math.Round on a decimal rounds halves to even, so 10.5 becomes 10.
-                            buffer[idx] = Convert.ToByte(
+                            // The last segment climbs to 256, so each value is held to 255.
+                            buffer[idx] = Convert.ToByte(Math.Min(255m,
                                 Math.Round(
-                                    Convert.ToDecimal(curveGraph.Series[CURVE_CHART].Points[i].YValues[0]) + (j * eachPointY)));
+                                    Convert.ToDecimal(curveGraph.Series[CURVE_CHART].Points[i].YValues[0]) + (j * eachPointY))));
                         }
 
                     }
@@ -667,8 +668,6 @@ namespace EscProgrammer
             }
             catch
             {
-                // If a conversion throws, the partly filled table is returned, and any entry not
-                // yet written stays 0.
                 return buffer;
             }
         }

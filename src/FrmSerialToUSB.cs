@@ -147,6 +147,7 @@ namespace EscProgrammer
             if (dh.DataConfig.ERROR_CHECK_OUT_STRING != "")
             {
                 MessageBox.Show(dh.DataConfig.ERROR_CHECK_OUT_STRING);
+                frmStatus.Close();
             }
             else
             {

@@ -79,6 +79,7 @@ namespace EscProgrammer.Tests
             }
             Assert.Equal("", form.dh.DataConfig.ERROR_CHECK_OUT_STRING);
             Assert.Equal(FrmSerialToUSB.CONNECT_STATUS.CONNECTED, form.serialToUSB.ReceivedConfig);
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is frmUpdateStatus);
         }
 
         [Fact]
@@ -178,6 +179,28 @@ namespace EscProgrammer.Tests
             Assert.InRange(curve[64], 127, 129);
             // Linear between the points either side: 32 at x 32, 96 at x 96.
             Assert.InRange(curve[48], 78, 82);
+        }
+
+        [Fact]
+        public void DefaultCurveHighAt224EndsIn255()
+        {
+            using (Ui.Answer<FrmCurveGraph>(graph =>
+            {
+                // Curve 4's point at x 224 is 246, so its last segment climbs past 255.
+                Ui.Field<ToolStripMenuItem>(graph, "menuCurve4").PerformClick();
+                Ui.Field<Button>(graph, "btnOk").PerformClick();
+            }))
+            {
+                form.btnBrakeCurve.PerformClick();
+            }
+
+            byte[] curve = form.dh.DataConfig.BrakeConfig;
+            Assert.Equal(246, curve[224]);
+            Assert.Equal(255, curve[255]);
+            for (int i = 225; i < 256; i++)
+            {
+                Assert.True(curve[i] >= curve[i - 1], "entry " + i);
+            }
         }
 
         [Fact]
