@@ -531,7 +531,7 @@ namespace EscProgrammer
 			// Shifts the forward area to start at the dead band's right edge. With value 2 the
 			// width is 8 and the forward X is the dead-band X + 8.
 			myChart.ChartAreas[FORWARD_STR].Position.X = myChart.ChartAreas[DEAD_BAND_STR].Position.X + float.Parse((value*4).ToString());
-			myChart.ChartAreas[DEAD_BAND_STR].CursorX.SetCursorPosition(3);
+			myChart.ChartAreas[DEAD_BAND_STR].CursorX.SetCursorPosition(value);
 			// The width in chart percent is four times the value.
 			myChart.ChartAreas[DEAD_BAND_STR].Position.Width = (float)(value*4);
 			myChart.Invalidate();

@@ -18,7 +18,7 @@ namespace EscProgrammer
             // The relative name resolves against the process working directory, and append mode
             // creates the file when absent and otherwise adds to its end.
             System.IO.StreamWriter file = new System.IO.StreamWriter("BranenoErrorLog.txt", true);
-            file.WriteLine("Block End");
+            file.WriteLine("Begin Block");
             file.WriteLine("Date Time : " + DateTime.Now.ToString());
             file.WriteLine("Location : " + progLocation);
             file.WriteLine("Begin Data Block");

@@ -108,6 +108,9 @@ namespace EscProgrammer
         /// </summary>
         private byte initDevice()
         {
+            // A handle left open by an earlier connect or a failed step is released first, or
+            // the device cannot be opened again.
+            Device.Close();
             //open device
             ftStatus = Device.OpenByIndex(0);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)

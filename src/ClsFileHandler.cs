@@ -12,7 +12,7 @@ namespace EscProgrammer
         /// </summary>
         internal byte[] ReadFile(string file)
         {
-            StreamReader sr = new(file);
+            using StreamReader sr = new(file);
             string temp = "";
             byte[] arrByte = new byte[256];
             for (int i = 0; i < 256; i++)

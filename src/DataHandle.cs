@@ -362,6 +362,7 @@ namespace EscProgrammer {
                 this.data.DataByte2[0x12] = this.data.Profile.brakeEndpoint;
                 this.data.DataByte2[0x13] = this.data.Profile.driveFreq;
                 this.data.DataByte2[20] = this.data.Profile.motorTiming;
+                this.data.DataByte2[0x15] = this.data.Profile.motorTimingTrip;
                 this.data.DataByte2[0x16] = this.data.Profile.reverseDisable;
                 this.data.DataByte2[0x17] = this.data.Profile.rotationDirection;
                 this.data.DataByte2[0x18] = this.data.Profile.LipoFlag;
@@ -610,7 +611,7 @@ namespace EscProgrammer {
             else if (temp <= 109) return 32;
             else if (temp <= 124) return 27;
             else if (temp <= 128) return 20;
-            else if (temp <= 160) return 9;			
+            else if (temp <= 160) return 4;			
             return 0;
         }
         

@@ -500,9 +500,9 @@ namespace EscProgrammer
 
                 //Data points
                 selectedDataPoint = (DataPoint)hitResult.Object;
-                // Points at x or y above 254 cannot be dragged, and this includes the fixed end
-                // point (256, 256).
-                if (selectedDataPoint.XValue > 254D || selectedDataPoint.YValues[0] > 254D)
+                // Points at x above 254 cannot be dragged: that is the fixed end point (256, 256).
+                // An editable point dragged up to 255 can still be taken again.
+                if (selectedDataPoint.XValue > 254D)
                 {
 
                     selectedDataPoint = null;
@@ -715,7 +715,7 @@ namespace EscProgrammer
         {
             try
             {
-                OpenFileDialog openFileDialog = new OpenFileDialog();
+                using OpenFileDialog openFileDialog = new OpenFileDialog();
                 openFileDialog.Filter = "Curve Files (*.txt; *.csv)|*.txt; *.csv|All files (*.*)|*.*";
 
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
@@ -739,7 +739,7 @@ namespace EscProgrammer
         {
             try
             {
-                SaveFileDialog saveFileDialog = new SaveFileDialog();
+                using SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = "Curve Files (*.txt; *.csv)|*.txt; *.csv|All files (*.*)|*.*";
 
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)

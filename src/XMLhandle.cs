@@ -104,6 +104,8 @@ namespace EscProgrammer
             // The reader copies its settings when it is created, so validation is set up first.
             objXMLSchema.ValidationType = ValidationType.Schema;
             objXMLSchema.ValidationEventHandler += new ValidationEventHandler(validationFailed);
+            // Each file is judged on its own, so an earlier failure does not refuse it.
+            failureFlag = false;
             XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
             try
             {
@@ -148,7 +150,7 @@ namespace EscProgrammer
             {
                 if (!ValidateXMLFile())
                 {
-                    XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
+                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
                     string readValue = "";
                     while (objXMLReader.Read())
                     {
@@ -196,15 +198,15 @@ namespace EscProgrammer
                                     data.Profile.brakeEndpoint = Convert.ToByte(objXMLReader.ReadElementContentAsString());
                                     data.Profile.driveFreq = Convert.ToByte(objXMLReader.ReadElementContentAsString());
 
-                                    // Stored value "0" maps to 1, "1" maps to 2, and anything else
-                                    // falls back to 1.
+                                    // Stored value "1" or "2" is read back as written, and anything
+                                    // else falls back to 1.
                                     readValue = objXMLReader.ReadElementContentAsString();
                                     switch (readValue)
                                     {
-                                        case "0":
+                                        case "1":
                                             data.Profile.reverseDisable = 1;
                                             break;
-                                        case "1":
+                                        case "2":
                                             data.Profile.reverseDisable = 2;
                                             break;
                                         default:
@@ -233,13 +235,13 @@ namespace EscProgrammer
                                     switch (readValue)
                                     {
                                         case "0":
-                                            data.Profile.LipoFlag = 1;
+                                            data.Profile.TempRegul = 0;
                                             break;
                                         case "1":
-                                            data.Profile.TempRegul = 2;
+                                            data.Profile.TempRegul = 1;
                                             break;
                                         default:
-                                            data.Profile.LipoFlag = 1;
+                                            data.Profile.TempRegul = 0;
                                             break;
                                     }
 
@@ -248,15 +250,15 @@ namespace EscProgrammer
                                     data.Profile.appTiming = Convert.ToInt32(objXMLReader.ReadElementContentAsString());
                                     data.Profile.boostRate = Convert.ToInt32(objXMLReader.ReadElementContentAsString());
 
-                                    // Same mapping as reverse: "1" gives 2, and everything else
-                                    // gives 1.
+                                    // Same mapping as reverse: "1" and "2" as written, and everything
+                                    // else gives 1.
                                     readValue = objXMLReader.ReadElementContentAsString();
                                     switch (readValue)
                                     {
-                                        case "0":
+                                        case "1":
                                             data.Profile.TurboModeFlag = 1;
                                             break;
-                                        case "1":
+                                        case "2":
                                             data.Profile.TurboModeFlag = 2;
                                             break;
                                         default:
@@ -362,7 +364,6 @@ namespace EscProgrammer
                         }
 
                     }
-                    objXMLReader.Close();
                 }
 
             }
@@ -521,7 +522,7 @@ namespace EscProgrammer
             {
                 if (!ValidateXMLFile())
                 {
-                    XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
+                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
                     Boolean keyFound = false;
 
                     txtBox.Text = "";
@@ -584,7 +585,7 @@ namespace EscProgrammer
                                         }
                                         else
                                         {
-                                            txtBox.Text = txtBox.Text + "- " + desc.TrimEnd(@"\r\n".ToCharArray());
+                                            txtBox.Text = txtBox.Text + "- " + System.Text.RegularExpressions.Regex.Replace(desc, @"(\\r\\n)+$", "");
                                             txtBox.Text += new string('\r', 1);
                                             txtBox.Text += new string('\n', 1);
                                         }
@@ -633,7 +634,7 @@ namespace EscProgrammer
                     int keyPos = 0;
                     int posY = 0;
 
-                    XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
+                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
                     Boolean isForm = false;
 
                     while (objXMLReader.Read())
@@ -725,6 +726,7 @@ namespace EscProgrammer
                                             noteLabel.Location = new Point(1, 30);
                                         }
                                         noteLabel.Size = new Size(387, (countWords(note) / 9 + 1) * 16);
+                                        posY = posY + (countWords(note) / 9 + 1) * 16;
                                         pnlBox.Controls.Add(noteLabel);
                                         keyPos++;
                                     }

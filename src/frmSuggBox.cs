@@ -22,14 +22,14 @@ namespace EscProgrammer
             {
 
                 //setup mail message
-                MailMessage myMessage = new MailMessage();
+                using MailMessage myMessage = new MailMessage();
                 myMessage.To.Add(Properties.Settings.Default.suggestionEmail.ToString());
                 myMessage.Subject = "Suggestion  :  " + DateTime.Now.ToUniversalTime().ToString();
                 myMessage.From = new MailAddress("suggestions@caltazo.example");
                 myMessage.Body = textSuggBoxInput.Text;
 
                 //setup smtp client
-                SmtpClient client = new SmtpClient("mail.teamnovak.example", 587);
+                using SmtpClient client = new SmtpClient("mail.teamnovak.example", 587);
 
                 //send the message
                 client.Send(myMessage);

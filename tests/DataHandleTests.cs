@@ -141,6 +141,7 @@ namespace EscProgrammer.Tests
         {
             DataHandle dh = Known();
             DataDef d = dh.DataConfig;
+            d.Profile.motorTimingTrip = 3;
 
             Calculate(dh);
             // Thresholds 48/24/24 of 488 counts, dead band 4, edges 1512 and 1488, tenths 100/50/50/40
@@ -148,6 +149,7 @@ namespace EscProgrammer.Tests
             Assert.Equal(new byte[] { 0x05, 0xDC, 0x07, 0xD0, 0x03, 0xE8, 0xA5, 0xA5, 0xA5, 0xA5 }, d.DataByte2.Skip(4).Take(10));
             Assert.Equal(0, d.DataByte2[0]);
             Assert.Equal(2, d.DataByte2[28]);
+            Assert.Equal(3, d.DataByte2[0x15]);
             Assert.Equal(2, d.CURRENT_PROFILE_NUMBER);
             Assert.Equal(1, d.UPDATED);
             Assert.Equal("", d.ERROR_CHECK_OUT_STRING);
@@ -164,7 +166,7 @@ namespace EscProgrammer.Tests
         public void MotorTempTables_ShareThresholds()
         {
             DataHandle dh = new();
-            foreach (var (raw, f, c) in new[] { (0, 200, 93), (11, 200, 93), (12, 190, 88), (109, 90, 32), (110, 80, 27), (160, 40, 9), (161, 0, 0) })
+            foreach (var (raw, f, c) in new[] { (0, 200, 93), (11, 200, 93), (12, 190, 88), (109, 90, 32), (110, 80, 27), (160, 40, 4), (161, 0, 0) })
             {
                 Assert.Equal(f, dh.motor_Temp_Tables_F(raw));
                 Assert.Equal(c, dh.motor_Temp_Tables_C(raw));

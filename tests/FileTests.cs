@@ -23,6 +23,7 @@ namespace EscProgrammer.Tests
             (p.minimumBrake, p.dragBrake, p.deadBand, p.minimumDrive) = (15, 7.5, 3, 10);
             (p.throttle, p.brake, p.currentLimit, p.brakeFreq, p.brakeEndpoint, p.driveFreq) = (2, 2, 3, 2, 4, 1);
             (p.LipoCutoff, p.startRPM, p.endRPM, p.appTiming, p.boostRate, p.DBDFlag) = (6.5, 3000, 20000, 12, 250, 1);
+            (p.reverseDisable, p.TurboModeFlag, p.TempRegul) = (2, 1, 1);
             d.ThrottleConfig = Enumerable.Range(0, 256).Select(i => (byte)(255 - i)).ToArray();
             d.BrakeConfig = Enumerable.Range(0, 256).Select(i => (byte)(i / 2)).ToArray();
             d.DragBrakeDef = new() { "0", "10", "20" };
@@ -88,6 +89,8 @@ namespace EscProgrammer.Tests
             Assert.Equal(new[] { 15, 7.5, 3, 10, 6.5, 3000, 20000 }, new[] { p.minimumBrake, p.dragBrake, p.deadBand, p.minimumDrive, p.LipoCutoff, p.startRPM, p.endRPM });
             Assert.Equal(new byte[] { 2, 2, 3, 2, 4, 1, 1 }, new[] { p.throttle, p.brake, p.currentLimit, p.brakeFreq, p.brakeEndpoint, p.driveFreq, p.DBDFlag });
             Assert.Equal(new[] { 12, 250 }, new[] { p.appTiming, p.boostRate });
+            // Reverse, turbo and temperature protection come back as saved; the lipo flag is not saved.
+            Assert.Equal(new byte[] { 2, 1, 1, 0 }, new[] { p.reverseDisable, p.TurboModeFlag, p.TempRegul, p.LipoFlag });
             // Entry 255 is not saved: the throttle curve gets 255, the brake curve minimumBrake.
             Assert.Equal(saved.ThrottleConfig.Take(255).Append((byte)255), loaded.ThrottleConfig);
             Assert.Equal(saved.BrakeConfig.Take(255).Append((byte)15), loaded.BrakeConfig);
@@ -118,6 +121,13 @@ namespace EscProgrammer.Tests
                     Assert.Equal(throttle, data.ThrottleConfig);
                     Assert.Equal(Settings.Default.defaultDragBrake.Cast<string>(), data.DragBrakeDef);
                 }
+
+                // Once the refused file is written anew, the same handle loads it.
+                DataDef again = new DataHandle().DataConfig;
+                XMLhandle reused = Load(extra, again);
+                Write(Edited(), extra);
+                reused.GetConfig();
+                Assert.Equal(15, again.Profile.minimumBrake);
             }
             finally
             {
@@ -141,7 +151,7 @@ namespace EscProgrammer.Tests
                 new ClsErrorLog("Y", null);
 
                 string[] lines = File.ReadAllLines("BranenoErrorLog.txt");
-                string[] head = { "Block End", "Location : X", "Begin Data Block", "Data Handle" };
+                string[] head = { "Begin Block", "Location : X", "Begin Data Block", "Data Handle" };
                 string[] tail = { "Data", "End Data Block", "End Block" };
                 string zeros = new('0', 32);
                 var expected = head.Append("12" + zeros.Substring(1)).Concat(Enumerable.Repeat(zeros, 8)).Concat(tail)

@@ -93,6 +93,9 @@ namespace EscProgrammer.Tests
             uint waiting = 1;
             form.ftdi.Device.GetRxBytesAvailable(ref waiting);
             Assert.Equal(0u, waiting);
+
+            // The adapter is opened afresh, and the controller greets again.
+            Connect(form);
         }
 
         [Fact]
@@ -129,6 +132,7 @@ namespace EscProgrammer.Tests
             // A chosen value moves its point.
             Assert.Equal(10, chart.Series["brake"].Points[1].YValues[0]);
             Assert.Equal(20, chart.ChartAreas["dead band"].Position.Width);
+            Assert.Equal(5, chart.ChartAreas["dead band"].CursorX.Position);
 
             // The brake point (100, 10) in the brake area (0, 10, 38, 80 percent), dragged to 20.
             int w = chart.ClientSize.Width, h = chart.ClientSize.Height;
@@ -168,7 +172,10 @@ namespace EscProgrammer.Tests
                 int w = chart.ClientSize.Width, h = chart.ClientSize.Height;
                 int px = (int)Math.Round(w * (0.02 + 0.95 * 64 / 255));
                 double y = chart.Series[1].Points[2].YValues[0];
-                Ui.Drag(chart, px, (int)Math.Round(h * (0.05 + 0.9 * (1 - y / 255))), px, (int)Math.Round(h * (0.05 + 0.9 * (1 - 128 / 255.0))));
+                // Dragged past the top it holds at 255, and it can still be taken from there.
+                Ui.Drag(chart, px, (int)Math.Round(h * (0.05 + 0.9 * (1 - y / 255))), px, 0);
+                Assert.Equal(255, chart.Series[1].Points[2].YValues[0]);
+                Ui.Drag(chart, px, (int)Math.Round(h * 0.05), px, (int)Math.Round(h * (0.05 + 0.9 * (1 - 128 / 255.0))));
                 Ui.Field<Button>(graph, "btnOk").PerformClick();
             }))
             {

@@ -52,6 +52,8 @@ namespace FTD2XX_NET
             if (index >= DeviceCount()) return FT_STATUS.FT_DEVICE_NOT_FOUND;
             lock (sync)
             {
+                // Like the real adapter, an open device cannot be opened again until it is closed.
+                if (open) return FT_STATUS.FT_DEVICE_NOT_OPENED;
                 LoadMemory();
                 replies.Clear();
                 pendingTarget = null;
@@ -59,6 +61,16 @@ namespace FTD2XX_NET
                 listening = true;
                 replies.Append("hello");
                 return FT_STATUS.FT_OK;
+            }
+        }
+
+        public FT_STATUS Close()
+        {
+            lock (sync)
+            {
+                FT_STATUS status = OpenStatus();
+                open = false;
+                return status;
             }
         }
 
