@@ -252,11 +252,11 @@ namespace EscProgrammer {
             this.data.Profile.startRPM = (int) this.data.Profile.startRPM;
             this.data.Profile.endRPM = (int) this.data.Profile.endRPM;
             this.data.Profile.TempRegul = this.data.RawDataValues[0x1f];
-            int num6 = this.data.RawExtraData[0] << 0x18;
-            num6 |= this.data.RawExtraData[1] << 0x10;
-            num6 |= this.data.RawExtraData[2] << 8;
-            num6 |= this.data.RawExtraData[3];
-            this.data.Profile.DataTimeValue = new DateTime(0x7b2, 1, 1, 0, 0, 0).AddSeconds((double) num6).ToString("g");
+            int timeStamp = this.data.RawExtraData[0] << 0x18;
+            timeStamp |= this.data.RawExtraData[1] << 0x10;
+            timeStamp |= this.data.RawExtraData[2] << 8;
+            timeStamp |= this.data.RawExtraData[3];
+            this.data.Profile.DataTimeValue = new DateTime(1970, 1, 1, 0, 0, 0).AddSeconds(timeStamp).ToString("g");
             // The check runs only while DATA_IN_CHECKED is 0, and checkIncomingConfig sets it to
             // 1. Every later decode skips the check until the flag is cleared elsewhere.
             if (this.data.DATA_IN_CHECKED == 0) {
@@ -285,12 +285,12 @@ namespace EscProgrammer {
                     // of neutral. For example, neutral 1500 with 4% gives 600 × 0.04 / 2 = 12, so
                     // the edges are 1488 and 1512. Bytes 10-11 hold the lower edge and bytes 8-9
                     // the upper.
-                    double localoldDb = this.data.Throttle_Neutral - (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
-                    double num3 = this.data.Throttle_Neutral + (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
-                    this.data.DataByte3[10] = (byte) (((int) localoldDb) >> 8);
-                    this.data.DataByte3[11] = (byte) ((int) localoldDb);
-                    this.data.DataByte3[8] = (byte) (((int) num3) >> 8);
-                    this.data.DataByte3[9] = (byte) ((int) num3);
+                    int lowerEdge = this.data.Throttle_Neutral - (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
+                    int upperEdge = this.data.Throttle_Neutral + (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
+                    this.data.DataByte3[10] = (byte) (lowerEdge >> 8);
+                    this.data.DataByte3[11] = (byte) lowerEdge;
+                    this.data.DataByte3[8] = (byte) (upperEdge >> 8);
+                    this.data.DataByte3[9] = (byte) upperEdge;
                     this.data.DataByte3[6] = (byte) (((int) this.data.Profile.deadBand) >> 8);
                     // Bytes 6-7 hold the dead band as a whole percent with the fraction dropped.
                     // Bytes 0x12-0x13 hold it in tenths.
@@ -298,20 +298,20 @@ namespace EscProgrammer {
                     // With a reversed transmitter, forward travel runs from the lower dead-band
                     // edge down to HighVal, and brake travel from the upper edge up to LowVal. The
                     // else branch uses the opposite sides.
-                    forwardThreshold = (int) (localoldDb - this.data.Throttle_HighVal);
-                    brake = (int) (this.data.Throttle_LowVal - num3);
+                    forwardThreshold = lowerEdge - this.data.Throttle_HighVal;
+                    brake = this.data.Throttle_LowVal - upperEdge;
                 }
                 else {
-                    double num5 = this.data.Throttle_Neutral - (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
-                    double num6 = this.data.Throttle_Neutral + (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
-                    this.data.DataByte3[10] = (byte) (((int) num5) >> 8);
-                    this.data.DataByte3[11] = (byte) ((int) num5);
-                    this.data.DataByte3[8] = (byte) (((int) num6) >> 8);
-                    this.data.DataByte3[9] = (byte) ((int) num6);
+                    int lowerEdge = this.data.Throttle_Neutral - (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
+                    int upperEdge = this.data.Throttle_Neutral + (int) (600.0 * (this.data.Profile.deadBand / 100.0) / 2.0);
+                    this.data.DataByte3[10] = (byte) (lowerEdge >> 8);
+                    this.data.DataByte3[11] = (byte) lowerEdge;
+                    this.data.DataByte3[8] = (byte) (upperEdge >> 8);
+                    this.data.DataByte3[9] = (byte) upperEdge;
                     this.data.DataByte3[6] = (byte) (((int) this.data.Profile.deadBand) >> 8);
                     this.data.DataByte3[7] = (byte) this.data.Profile.deadBand;
-                    forwardThreshold = (int) (this.data.Throttle_HighVal - num6);
-                    brake = (int) (num5 - this.data.Throttle_LowVal);
+                    forwardThreshold = this.data.Throttle_HighVal - upperEdge;
+                    brake = lowerEdge - this.data.Throttle_LowVal;
                 }
                 // Minimum brake is applied as a percentage of brake travel. For example, 488
                 // counts at 5% gives 24.
@@ -333,9 +333,9 @@ namespace EscProgrammer {
                 temp = (int) ((((int) (this.data.Profile.dragBrake * 10.0)) / 10.0) * 10.0);
                 this.data.DataByte3[0x10] = (byte) (temp >> 8);
                 this.data.DataByte3[0x11] = (byte) temp;
-                int dataOut = temp = (int) ((((int) (this.data.Profile.deadBand * 10.0)) / 10.0) * 10.0);
-                this.data.DataByte3[0x12] = (byte) (dataOut >> 8);
-                this.data.DataByte3[0x13] = (byte) dataOut;
+                temp = (int) ((((int) (this.data.Profile.deadBand * 10.0)) / 10.0) * 10.0);
+                this.data.DataByte3[0x12] = (byte) (temp >> 8);
+                this.data.DataByte3[0x13] = (byte) temp;
                 // Bit 0 carries the reverse flag and bit 6 the DBD flag. The rest of this byte is
                 // rebuilt from zero.
                 this.data.DataByte2[0] = (this.data.Profile.DBDFlag == 0) ? this.data.REVERESE_TRANSMITTER : ((byte) (this.data.REVERESE_TRANSMITTER | 0x40));
@@ -366,9 +366,9 @@ namespace EscProgrammer {
                 this.data.DataByte2[0x16] = this.data.Profile.reverseDisable;
                 this.data.DataByte2[0x17] = this.data.Profile.rotationDirection;
                 this.data.DataByte2[0x18] = this.data.Profile.LipoFlag;
-                ushort num8 = Convert.ToUInt16((double) (((this.data.Profile.LipoCutoff * 1000.0) / 4.828) / 4.88));
-                this.data.DataByte2[0x1a] = (byte) (num8 / 0x100);
-                this.data.DataByte2[0x1b] = (byte) (num8 % 0x100);
+                ushort lipoCutoff = Convert.ToUInt16(((this.data.Profile.LipoCutoff * 1000.0) / 4.828) / 4.88);
+                this.data.DataByte2[0x1a] = (byte) (lipoCutoff / 0x100);
+                this.data.DataByte2[0x1b] = (byte) (lipoCutoff % 0x100);
                 this.data.DataByte4[0x1f] = this.data.Profile.TempRegul;
                 for (int i = 0; i < 8; i++) {
                     if (i == 7) {
@@ -392,20 +392,19 @@ namespace EscProgrammer {
                     // These eight bytes step down from 55 at i = 0 to (60 - appTiming) at i = 7,
                     // each floored. For example, with appTiming 20 the step is 15 / 7 ≈ 2.14, so i
                     // = 1 gives 52 and i = 7 gives 40.
-                    this.data.DataByte4[0x15 + i] = (byte) Math.Floor((double) (55.0 - (((55.0 - ((double) (60 - this.data.Profile.appTiming))) / 7.0) * i)));
+                    this.data.DataByte4[0x15 + i] = (byte) Math.Floor(55.0 - (((55.0 - (60 - this.data.Profile.appTiming)) / 7.0) * i));
                 }                
-                TimeSpan dateTime = (DateTime.UtcNow - new DateTime(0x7b2, 1, 1, 0, 0, 0));
-                double t = dateTime.TotalSeconds;
+                TimeSpan sinceEpoch = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0);
                 // Invariant culture guarantees '.' as the separator, so splitting on it drops the
                 // fractional seconds.
-                string text = t.ToString(CultureInfo.InvariantCulture).Split('.')[0];
-                int num10 = int.Parse(text, CultureInfo.InvariantCulture);
+                string seconds = sinceEpoch.TotalSeconds.ToString(CultureInfo.InvariantCulture).Split('.')[0];
+                int timeStamp = int.Parse(seconds, CultureInfo.InvariantCulture);
                 // This splits the value big-endian into four bytes. Each shift pair isolates one
-                // byte, the same as (num10 >> n) & 0xFF.
-                this.data.DataByte5[0] = (byte) (num10 >> 0x18);
-                this.data.DataByte5[1] = (byte) ((num10 << 8) >> 0x18);
-                this.data.DataByte5[2] = (byte) ((num10 << 0x10) >> 0x18);
-                this.data.DataByte5[3] = (byte) ((num10 << 0x18) >> 0x18);
+                // byte, the same as (timeStamp >> n) & 0xFF.
+                this.data.DataByte5[0] = (byte) (timeStamp >> 0x18);
+                this.data.DataByte5[1] = (byte) ((timeStamp << 8) >> 0x18);
+                this.data.DataByte5[2] = (byte) ((timeStamp << 0x10) >> 0x18);
+                this.data.DataByte5[3] = (byte) ((timeStamp << 0x18) >> 0x18);
                 // This runs after every byte above is built. Any resets inside checkOutgoingConfig
                 // change Profile but not the bytes of this pass.
                 if (this.data.DATA_OUT_CHECKED == 0) {
@@ -622,7 +621,7 @@ namespace EscProgrammer {
         /// </summary>
         private double TruncateSignificant(double num, int digits) {
             if (digits < 1) {
-                throw new ArgumentOutOfRangeException("digits", (object) digits, "number of digits must be >= 1");
+                throw new ArgumentOutOfRangeException("digits", digits, "number of digits must be >= 1");
             }
             int order = (int) Math.Ceiling(Math.Log10(num));
             double scalePower = Math.Pow(10, digits - order);
