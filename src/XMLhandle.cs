@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Schema;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -70,7 +69,7 @@ namespace EscProgrammer
 
         private string xmlFileName;
         private string schemaFileName;
-        private XmlReaderSettings objXMLSchema;
+        private XmlReaderSettings objXMLReaderSettings;
         private Boolean failureFlag;
         internal DataDef data;
 
@@ -81,17 +80,17 @@ namespace EscProgrammer
             xmlFileName = xFileName;
             schemaFileName = sFileName;
 
-            objXMLSchema = new XmlReaderSettings();
+            objXMLReaderSettings = new XmlReaderSettings();
             // A path containing a C: drive prefix is used as given; anything else is taken
             // relative to the application folder, so "x.xsd" becomes StartupPath\x.xsd. The schema
             // is loaded here, so a missing schema file fails at construction.
             if (schemaFileName.Contains(@"c:\") || schemaFileName.Contains(@"C:\"))
             {
-                objXMLSchema.Schemas.Add(null, schemaFileName);
+                objXMLReaderSettings.Schemas.Add(null, schemaFileName);
             }
             else
             {
-                objXMLSchema.Schemas.Add(null, Application.StartupPath.ToString() + @"\" + schemaFileName);
+                objXMLReaderSettings.Schemas.Add(null, Application.StartupPath.ToString() + @"\" + schemaFileName);
             }
         }
 
@@ -102,11 +101,11 @@ namespace EscProgrammer
         private Boolean ValidateXMLFile()
         {
             // The reader copies its settings when it is created, so validation is set up first.
-            objXMLSchema.ValidationType = ValidationType.Schema;
-            objXMLSchema.ValidationEventHandler += new ValidationEventHandler(validationFailed);
+            objXMLReaderSettings.ValidationType = ValidationType.Schema;
+            objXMLReaderSettings.ValidationEventHandler += new ValidationEventHandler(validationFailed);
             // Each file is judged on its own, so an earlier failure does not refuse it.
             failureFlag = false;
-            XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
+            XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLReaderSettings);
             try
             {
                 while (objXMLReader.Read())
@@ -150,7 +149,7 @@ namespace EscProgrammer
             {
                 if (!ValidateXMLFile())
                 {
-                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
+                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLReaderSettings);
                     string readValue = "";
                     while (objXMLReader.Read())
                     {
@@ -266,8 +265,6 @@ namespace EscProgrammer
                                             break;
                                     }
                                     data.Profile.DBDFlag = Convert.ToByte(objXMLReader.ReadElementContentAsString());
-                                    FieldInfo[] fields = data.Profile.GetType().GetFields(
-                                        BindingFlags.Instance | BindingFlags.Public);
 
                                     break;
 
@@ -320,24 +317,23 @@ namespace EscProgrammer
                                     objXMLReader.Read();
                                     for (int j = 0; j < presetLen; j++)
                                     {
-                                        p.Add(Convert.ToString(objXMLReader.ReadElementContentAsString()));
+                                        p.Add(objXMLReader.ReadElementContentAsString());
                                     }
                                     break;
 
                                 // The throttle curve element must be followed directly by the
                                 // brake curve element, which is read right after it.
                                 case DRIVE_CURVE:
-                                    string readValue1 = objXMLReader.Name;
                                     readValue = objXMLReader.ReadElementContentAsString();
                                     // Saved curves end with a comma, so Split yields one empty
                                     // trailing entry that the loop skips. For example, "3,7,9,"
                                     // gives four parts and fills entries 0 to 2.
-                                    string[] data1 = readValue.Split(',');
-                                    if (data1 != null)
+                                    string[] curveValues = readValue.Split(',');
+                                    if (curveValues != null)
                                     {
-                                        for (int i = 0; i < (data1.GetLength(0) - 1); i++)
+                                        for (int i = 0; i < (curveValues.GetLength(0) - 1); i++)
                                         {
-                                            data.ThrottleConfig[i] = Convert.ToByte(data1[i]);
+                                            data.ThrottleConfig[i] = Convert.ToByte(curveValues[i]);
                                         }
                                         // Entry 255 is never stored in the file; it is rebuilt on
                                         // load.
@@ -345,12 +341,12 @@ namespace EscProgrammer
                                     }
 
                                     readValue = objXMLReader.ReadElementContentAsString();
-                                    data1 = readValue.Split(',');
-                                    if (data1 != null)
+                                    curveValues = readValue.Split(',');
+                                    if (curveValues != null)
                                     {
-                                        for (int i = 0; i < (data1.GetLength(0) - 1); i++)
+                                        for (int i = 0; i < (curveValues.GetLength(0) - 1); i++)
                                         {
-                                            data.BrakeConfig[i] = Convert.ToByte(data1[i]);
+                                            data.BrakeConfig[i] = Convert.ToByte(curveValues[i]);
                                         }
                                         // The last brake entry comes from minimumBrake, so the
                                         // profile must come before the curves. A fractional or
@@ -380,7 +376,7 @@ namespace EscProgrammer
         /// These fields are shared by WriteConfigFile and EndWriteFile; EndWriteFile needs
         /// WriteConfigFile to have created the writer first.
         /// </summary>
-        XmlWriterSettings xmlSchema;
+        XmlWriterSettings xmlWriterSettings;
         XmlWriter xmlWriter;
 
         void writePresetValue(string name, List<string> presetDef)
@@ -402,9 +398,9 @@ namespace EscProgrammer
         {
             try
             {
-                xmlSchema = new XmlWriterSettings();
+                xmlWriterSettings = new XmlWriterSettings();
                 // Creating the writer replaces any existing file at this path.
-                xmlWriter = XmlWriter.Create(xmlFileName, xmlSchema);
+                xmlWriter = XmlWriter.Create(xmlFileName, xmlWriterSettings);
 
                 if (xmlWriter.WriteState != WriteState.Closed)
                 {
@@ -522,7 +518,7 @@ namespace EscProgrammer
             {
                 if (!ValidateXMLFile())
                 {
-                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
+                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLReaderSettings);
                     Boolean keyFound = false;
 
                     txtBox.Text = "";
@@ -634,7 +630,7 @@ namespace EscProgrammer
                     int keyPos = 0;
                     int posY = 0;
 
-                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLSchema);
+                    using XmlReader objXMLReader = XmlReader.Create(xmlFileName, objXMLReaderSettings);
                     Boolean isForm = false;
 
                     while (objXMLReader.Read())
