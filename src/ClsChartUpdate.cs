@@ -443,7 +443,7 @@ namespace EscProgrammer
 					mainPnl.Controls["flpDragBrake"].Controls["radDragBrakeOn"].BackColor = System.Drawing.Color.FromArgb(0, 132, 130, 206); 
 					mainPnl.Controls["flpDragBrake"].Controls["radDragBrakeOff"].BackColor = System.Drawing.Color.FromArgb(0, 132, 130, 206); 
 					Console.WriteLine(minimumValue);
-					UpdateDeadBandy(minimumValue);
+					UpdateDragBrake(minimumValue);
 				}
 				myChart.Invalidate();
 			}
@@ -542,9 +542,9 @@ namespace EscProgrammer
 		}
 //*************************************************************************
 		/// <summary>
-		///<param name="value">Dead Band value</param>
+		///<param name="value">Drag Brake value</param>
 		///</summary>
-		internal void UpdateDeadBandy(double value)
+		internal void UpdateDragBrake(double value)
 		{
 			if (double.IsNaN(value)) { value = 0; }
 			DataPoint dp  = myChart.Series[BRAKE_STR].Points[1];			

@@ -52,14 +52,14 @@ namespace EscProgrammer
         private ChartType chartType;
         private DataPoint selectedDataPoint;
 
-        internal FrmCurveGraph(byte[] tc, string distriction, DataDef data)
+        internal FrmCurveGraph(byte[] tc, string title, DataDef data)
         {
             InitializeComponent();
-            Text = distriction;
+            Text = title;
             df = data;
             // Only this exact title selects the brake layout. Any other text is treated as
             // throttle.
-            if (distriction == "Brake Curve")
+            if (title == "Brake Curve")
             {
                 curveGraph.Series[CURVE_CHART].Color = Color.Red;
                 // For brake, the x axis is reversed on both areas.

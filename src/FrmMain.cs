@@ -74,7 +74,7 @@ namespace EscProgrammer
             double minimumBrake = p.minimumBrake;
             // With DBDFlag 0 each of these two also sets the other value, so the drag brake goes
             // first and the minimum brake wins, as the chart ties them.
-            chartUpdate.UpdateDeadBandy(p.dragBrake);
+            chartUpdate.UpdateDragBrake(p.dragBrake);
             chartUpdate.UpdateMinimumBrake(minimumBrake);
             chartUpdate.UpdateMinimumDrive(p.minimumDrive);
             chartUpdate.UpdateDeadBand(p.deadBand);
@@ -100,7 +100,7 @@ namespace EscProgrammer
         {
             if (!refreshing && ReadValue(cbDragBrake, out double value))
             {
-                chartUpdate.UpdateDeadBandy(value);
+                chartUpdate.UpdateDragBrake(value);
             }
         }
 
