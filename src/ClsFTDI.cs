@@ -69,7 +69,7 @@ namespace EscProgrammer
             }
 
             //Serial device attached - try to init device
-            if (initDevice() == 0)
+            if (initDevice() == SUCCESS)
             {
                 if (status != "Connected")
                 {

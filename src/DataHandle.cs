@@ -179,7 +179,7 @@ namespace EscProgrammer {
             this.data.Throttle_LowVal = (configBytes[8] << 8) | configBytes[9];
             // Profile 2 keeps these settings as big-endian tenths in RawDataValues. For example,
             // 0x00 0x28 is 40, which reads as 4.0.
-            if (this.data.CURRENT_PROFILE_NUMBER == 2) {
+            if (this.data.CURRENT_PROFILE_NUMBER == (byte) PROFILE.CUSTOM) {
                 this.data.Profile.deadBand = ((this.data.RawDataValues[0x12] << 8) | this.data.RawDataValues[0x13]) / 10.0;
                 // UPDATED is set by CalculateRawData, so this notice appears on the first decode
                 // after a write. DoEvents lets the form paint before the three-second Sleep blocks
@@ -202,7 +202,7 @@ namespace EscProgrammer {
             else {
                 this.data.REVERESE_TRANSMITTER = 0;
             }
-            if (this.data.CURRENT_PROFILE_NUMBER == 2) {
+            if (this.data.CURRENT_PROFILE_NUMBER == (byte) PROFILE.CUSTOM) {
                 this.data.Profile.minimumDrive = ((this.data.RawDataValues[14] << 8) | this.data.RawDataValues[15]) / 10.0;
                 this.data.Profile.minimumBrake = ((this.data.RawDataValues[12] << 8) | this.data.RawDataValues[13]) / 10.0;
                 this.data.Profile.dragBrake = ((this.data.RawDataValues[0x10] << 8) | this.data.RawDataValues[0x11]) / 10.0;
@@ -278,7 +278,7 @@ namespace EscProgrammer {
                 // The profile is always marked as 2, so the next FindESCConfig decodes minimum
                 // brake, drag brake, dead band and minimum drive from RawDataValues in tenths, not
                 // from list indices.
-                this.data.CURRENT_PROFILE_NUMBER = 2;	
+                this.data.CURRENT_PROFILE_NUMBER = (byte) PROFILE.CUSTOM;	
                 this.data.DataByte2[28] = this.data.CURRENT_PROFILE_NUMBER;
                 if (this.data.REVERESE_TRANSMITTER == 1) {
                     // The dead band is a percentage of a 600-count span, split evenly either side
@@ -351,10 +351,10 @@ namespace EscProgrammer {
                 this.data.DataByte2[8] = (byte) (this.data.Throttle_LowVal >> 8);
                 this.data.DataByte2[9] = (byte) this.data.Throttle_LowVal;
                 // With the profile number fixed to 2 above, bytes 10 to 13 always receive 0xa5.
-                this.data.DataByte2[10] = (this.data.CURRENT_PROFILE_NUMBER == 2) ? ((byte) 0xa5) : this.data.DataByte1[10];
-                this.data.DataByte2[11] = (this.data.CURRENT_PROFILE_NUMBER == 2) ? ((byte) 0xa5) : this.data.DataByte1[11];
-                this.data.DataByte2[12] = (this.data.CURRENT_PROFILE_NUMBER == 2) ? ((byte) 0xa5) : this.data.DataByte1[12];            
-                this.data.DataByte2[13] = (this.data.CURRENT_PROFILE_NUMBER == 2) ? ((byte) 0xa5) : this.data.DataByte1[13];
+                this.data.DataByte2[10] = (this.data.CURRENT_PROFILE_NUMBER == (byte) PROFILE.CUSTOM) ? ((byte) 0xa5) : this.data.DataByte1[10];
+                this.data.DataByte2[11] = (this.data.CURRENT_PROFILE_NUMBER == (byte) PROFILE.CUSTOM) ? ((byte) 0xa5) : this.data.DataByte1[11];
+                this.data.DataByte2[12] = (this.data.CURRENT_PROFILE_NUMBER == (byte) PROFILE.CUSTOM) ? ((byte) 0xa5) : this.data.DataByte1[12];            
+                this.data.DataByte2[13] = (this.data.CURRENT_PROFILE_NUMBER == (byte) PROFILE.CUSTOM) ? ((byte) 0xa5) : this.data.DataByte1[13];
                 this.data.DataByte2[14] = this.data.Profile.throttle;
                 this.data.DataByte2[15] = this.data.Profile.brake;
                 this.data.DataByte2[0x10] = this.data.Profile.currentLimit;

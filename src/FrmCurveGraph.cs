@@ -19,7 +19,7 @@ namespace EscProgrammer
 
         private const byte CHART_MIN = 0;
         /// <summary>
-        /// Used as the spacing between editable points in the hit tests.
+        /// The spacing between editable points: in the plot, the hit tests, Reset and the table.
         /// </summary>
         private const byte STEP_COUNT = 32;
 
@@ -472,7 +472,7 @@ namespace EscProgrammer
             //plot a point every 32 steps starting at x = 0, y = curve data
             for (int i = 0; i < 256; i++)
             {
-                if (i % 32 == 0)
+                if (i % STEP_COUNT == 0)
                 {
                     curveGraph.Series[CURVE_CHART].Points.AddXY(i, (double)tc[i]);
                 }
@@ -631,12 +631,12 @@ namespace EscProgrammer
 
                 for (int i = 0; i < curveGraph.Series[CURVE_CHART].Points.Count - 1; i++)
                 {
-                    indexStart = 32 * i;
+                    indexStart = STEP_COUNT * i;
 
                     // convert data
                     eachPointY = Convert.ToDecimal(
                         (curveGraph.Series[CURVE_CHART].Points[i + 1].YValues[0] -
-                         curveGraph.Series[CURVE_CHART].Points[i].YValues[0]) / 32.0);
+                         curveGraph.Series[CURVE_CHART].Points[i].YValues[0]) / STEP_COUNT);
 
                     // The x gap is 32 for every segment, including the last one (224 to 256). That
                     // last segment fills 224..255, and the idx check stops any write past the end.
@@ -683,10 +683,10 @@ namespace EscProgrammer
             double width = (256 - curveGraph.Series[CURVE_CHART].Points[0].YValues[0]) / 8;
             for (int i = 0; i < 256; i++)
             {
-                if ((i % 32 == 0))
+                if ((i % STEP_COUNT == 0))
                 {
                     // Only the 8 editable points are set here. The end point is index 8.
-                    curveGraph.Series[CURVE_CHART].Points[i / 32].YValues[0] = Math.Round(x, 0);
+                    curveGraph.Series[CURVE_CHART].Points[i / STEP_COUNT].YValues[0] = Math.Round(x, 0);
                     x += width;
                 }
             }

@@ -585,9 +585,8 @@ namespace EscProgrammer
                 ClsErrorLog err = new ClsErrorLog("timer_Tick", dh);
                 getESCinfoTimer.Enabled = false;
                 MessageBox.Show(ex.Message);
-                // 0 is STATE_NOTHING. Polling stays off until something enables getESCinfoTimer
-                // again.
-                rx_state = 0;
+                // Polling stays off until something enables getESCinfoTimer again.
+                rx_state = STATE_NOTHING;
             }
         }
 
@@ -850,7 +849,7 @@ namespace EscProgrammer
                 ClsErrorLog err = new ClsErrorLog("disconnect", dh);
                 getESCinfoTimer.Enabled = false;
                 MessageBox.Show(ex.Message);
-                rx_state = 0;
+                rx_state = STATE_NOTHING;
             }
         }
 
