@@ -44,7 +44,7 @@ namespace EscProgrammer
             }
             catch (Exception E)
             {
-                ClsErrorLog E1 = new ClsErrorLog("suggBoxSendbutton_Click", null, null);
+                ClsErrorLog errorLog = new ClsErrorLog("suggBoxSendbutton_Click", null, null);
                 MessageBox.Show(E.Message);
                 // The form closes on failure too, discarding the typed text.
                 Close();
